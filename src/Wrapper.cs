@@ -128,11 +128,11 @@ namespace Ps2Interpreter
         /// Get the functional block associated to a parameter
         /// </summary>
         /// <param name="pIPam">Pointer on the Parameter Manager instance created previously</param>
-        /// <param name="Int32ernal_index">The position of the parameter inside the functional block</param>
+        /// <param name="internal_index">The position of the parameter inside the functional block</param>
         /// <param name="logical_address">Address of the parameter</param>
         /// <returns>Functional block interface instance pointer</returns>
         [DllImport(wrapperPath)]
-        public static extern IntPtr get_PM_applicative_function(IntPtr pIPam, ref int Int32ernal_index, ushort logical_address);
+        public static extern IntPtr get_PM_applicative_function(IntPtr pIPam, ref int internal_index, ushort logical_address);
 
         /// <summary>
         /// Release the functional block interface instance
